@@ -22,9 +22,9 @@ public class SceneMangerSelf : Singleton<SceneMangerSelf>
 	}
 	public void AddSceneIndex(){
 		int index =PlayerPrefs.GetInt(Const.PlayerPrefsSceneIndex);
-		// Wraps past the last build scene; scene 0 is never chosen because 1 is added after.
-		if(index>=SceneManager.sceneCountInBuildSettings){
-			index-=SceneManager.sceneCount;
+		// After the last level comes level 1; scene 0 is never chosen because 1 is added after.
+		if(index>=SceneManager.sceneCountInBuildSettings-1){
+			index=0;
 		}
 		PlayerPrefs.SetInt(Const.PlayerPrefsSceneIndex,index+1);
 	}

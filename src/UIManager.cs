@@ -225,7 +225,7 @@ public class UIManager : Singleton<UIManager>
 	#endregion
 	//显示排行榜
 	public void ShowLeaderBoard(){
-
+		Social.ShowLeaderboardUI();
 	}
 	//展示胜利的面板
 	/// <summary>
@@ -286,11 +286,11 @@ public class UIManager : Singleton<UIManager>
 
 	public void OnRateButtonClick()
     {
-        
+		Application.OpenURL(Singleton<ShareAndRate>.Instance.RateUrl);
     }
     public void OnShareButtonClick()
     {
-        
+		Application.OpenURL(Singleton<ShareAndRate>.Instance.ShareUrl+System.Uri.EscapeDataString(Singleton<ShareAndRate>.Instance.defultTxt));
     }
 
 	#endregion
