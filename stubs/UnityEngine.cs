@@ -33,7 +33,7 @@ namespace UnityEngine
 			if (SceneManager.pending >= 0) {
 				foreach (GameObject o in objects.Where (o => o.transform.parent == null && !o.kept).ToList ())
 					Remove (o);
-				SceneManager.active.buildIndex = SceneManagement.SceneManager.pending;
+				SceneManager.active.buildIndex = SceneManager.pending;
 				SceneManager.pending = -1;
 				BuildScene (SceneManager.active.buildIndex);
 			}
