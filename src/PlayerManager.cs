@@ -158,21 +158,20 @@ public class PlayerManager : Singleton<PlayerManager>
 		#region 调试输入
 
 
-		// Keys A, S and D jump lanes 0, 1 and 2 directly; S and D index past the end of the list
-		// when fewer characters exist.
+		// Keys A, S and D jump lanes 0, 1 and 2 directly, where that lane has a character.
 		if (Input.GetKeyDown (KeyCode.A)) {
 			if (die) {
 				return;
 			}
 			this.players [0].rigd.AddForce (Vector3.up * Singleton<SceneMangerSelf>.Instance.jumpForce, ForceMode.Impulse);
 		}
-		if(Input.GetKeyDown(KeyCode.S)){
+		if(Input.GetKeyDown(KeyCode.S) && players.Count > 1){
 			if (die) {
 				return;
 			}
 			this.players [1].rigd.AddForce (Vector3.up * Singleton<SceneMangerSelf>.Instance.jumpForce, ForceMode.Impulse);
 		}
-		if (Input.GetKeyDown (KeyCode.D)) {
+		if (Input.GetKeyDown (KeyCode.D) && players.Count > 2) {
 			if (die) {
 				return;
 			}
