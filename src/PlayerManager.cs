@@ -43,9 +43,9 @@ public class PlayerManager : Singleton<PlayerManager>
 	{
 		// Order of children in the hierarchy sets lane order: players[0] is the leftmost lane and
 		// also the one whose z drives progress.
-		Player[] meMe = transform.GetComponentsInChildren<Player> ();
-		for (int i = 0; i < meMe.Length; i++) {
-			players.Add (meMe [i]);
+		Player[] childPlayers = transform.GetComponentsInChildren<Player> ();
+		for (int i = 0; i < childPlayers.Length; i++) {
+			players.Add (childPlayers [i]);
 		}
 	}
 	public void StartGame (int CharacterIndex)
@@ -231,7 +231,7 @@ public class PlayerManager : Singleton<PlayerManager>
 		float y = Random.Range (-0.5f, 0.5f);
 		float z = Random.Range (-0.5f, 0.5f);
 		for (int i = 0; i < effectCount; i++) {
-			GameObject effect = Instantiate (breakEffect, parent.position + new Vector3 (x, y, z), Quaternion.identity, parent);
+			Instantiate (breakEffect, parent.position + new Vector3 (x, y, z), Quaternion.identity, parent);
 		}
 	}
 	/// <summary>
