@@ -18,8 +18,7 @@ public class Sound : Singleton<Sound>
 	private void IniteSetting()
 	{
 		if (PlayerPrefs.HasKey (Const.PlayerPrefsMusic)) {
-			int isPlayMusic = PlayerPrefs.GetInt (Const.PlayerPrefsMusic);
-			if(isPlayMusic==1){
+			if(PlayerPrefs.GetInt (Const.PlayerPrefsMusic)==1){
 				this.isPlayMusic = true;
 			}else{
 				this.isPlayMusic=false;
@@ -29,8 +28,7 @@ public class Sound : Singleton<Sound>
 			PlayerPrefs.SetInt (Const.PlayerPrefsMusic,1);
 		}
 		if(PlayerPrefs.HasKey(Const.PlayerPrefsShake)){
-			int isShake = PlayerPrefs.GetInt (Const.PlayerPrefsShake);
-			if(isShake==1){
+			if(PlayerPrefs.GetInt (Const.PlayerPrefsShake)==1){
 				this.isShake = true;
 			}else{
 				this.isShake=false;
