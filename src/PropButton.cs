@@ -5,9 +5,8 @@ public class PropButton : MonoBehaviour,IDeselectHandler
 {
 	[HideInInspector]
 	public bool isUnlock;
-	public PropButton.ButtonType buttonType;
+	public ButtonType buttonType;
 	public Text priceTxt;
-	[HideInInspector]
 	public enum ButtonType{
 		CharacterBtn
 	}
@@ -15,7 +14,7 @@ public class PropButton : MonoBehaviour,IDeselectHandler
 	public void OnClick(){
 		if(this.isUnlock){
 			switch(this.buttonType){
-			case PropButton.ButtonType.CharacterBtn:
+			case ButtonType.CharacterBtn:
 				// The sibling index under the shop grid is the character index, so button order
 				// must match playerPrefabs and characterPrice.
 				PlayerPrefs.SetInt(Const.PlayerPrefsCharacterIndex,this.transform.GetSiblingIndex());
